@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Fills the grid with one Text per supporter name read from a remote plain-text list, and hides
+/// its own label when the list yields no names.
+/// </summary>
+public class RetrieveSupporters : MonoBehaviour
+{		
+    public GameObject namePrefab;
+    public Transform grid;
+    private Text me;
+    
+    private GameObject aux;
+    private RectTransform[] caralho;
+    
+    private void Start()
+    {
+        me       = this.GetComponent<Text>();
+        this.Check();
+    }
+
+    // Retrieve the names on txt
+    private void Check()
+    {
+        string WebsiteContents = new WebClient().DownloadString("http://www.studio.example/OldDragonCompendium/supporters.txt");
+       List<string> tmp = new List<string>(WebsiteContents.Split(new string[] {"\r", "\n" }, StringSplitOptions.RemoveEmptyEntries));
+        // Lines starting with "//" or "#" are treated as comments in the remote file and never
+        // shown.
+        tmp = tmp.Where(line => !(line.StartsWith("//") || line.StartsWith("#"))).ToList();
+       
+        if (tmp.Count > 0)
+        {
+            me.text = "Hall dos Apoiadores";
+            // Existing children are removed before adding, so calling Check again does not
+            // duplicate names.
+            ClearSupporters();
+
+            foreach(string line in tmp)
+            {
+                Instantiate(namePrefab, grid).GetComponent<Text>().text = line;
+            }
+        }
+        else
+        {
+            me.gameObject.SetActive(false);
+            me.text = string.Empty;
+        }
+    }
+    
+    private void ClearSupporters()
+    {
+        caralho = grid.GetComponentsInChildren<RectTransform>();
+        for(int i = 0; i < caralho.Length; i++)
+        {
+            // GetComponentsInChildren includes the grid's own RectTransform, which must survive.
+            if (caralho[i] == grid)
+                continue;
+            Destroy(caralho[i].gameObject);
+        }
+    }
+
+}
