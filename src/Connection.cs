@@ -14,7 +14,8 @@ public enum SQLError
     None,
     OpenConnectionError,
     ReadError,
-    WriteError
+    WriteError,
+    TableAlreadyExists
 }
 
 /// <summary>
@@ -123,13 +124,33 @@ public class Connection : Singleton<Connection>
             case ConnectionType.SQLite:
                 DbCommand dbCmd = sqLiteLink.CreateCommand();
                 dbCmd.CommandText = query;
-                reader = dbCmd.ExecuteReader();
+                reader = Execute(dbCmd);
                 reader.Close();
                 break;
             case ConnectionType.MySQL:
                 break;
         }
         return reader;
+    }
+
+    /// <summary>
+    /// A CREATE TABLE that SQLite refuses because the table exists sets LastError, and the
+    /// exception goes on to the caller.
+    /// </summary>
+    private static DbDataReader Execute(DbCommand dbCmd)
+    {
+        try
+        {
+            return dbCmd.ExecuteReader();
+        }
+        catch (Exception e)
+        {
+            if (e.Message.Contains("already exists"))
+            {
+                LastError = SQLError.TableAlreadyExists;
+            }
+            throw;
+        }
     }
 
     /// <summary>
@@ -156,7 +177,7 @@ public class Connection : Singleton<Connection>
                         dbCmd.Parameters.Add(param);
                     }
                 }
-                reader = dbCmd.ExecuteReader();
+                reader = Execute(dbCmd);
                 reader.Close();
                 break;
             // A MySQL connection runs nothing and returns null.

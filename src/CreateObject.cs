@@ -175,10 +175,11 @@ public class CreateObject : WindowController
 
     private void Update()
     {
-        // Apply is enabled only while the first input, the name, is non-empty.
+        // Apply is enabled only while the first input, the name, is non-empty. A blank text input
+        // reads as "-".
         if (this.fieldList.Count > 0)
         // First attribute is the name of the object. It cannot be empty.
-        if (this.fieldList[0].GetTextValue() == string.Empty)
+        if (this.fieldList[0].GetTextValue() == string.Empty || this.fieldList[0].GetTextValue() == "-")
         {
             Apply.interactable = false;
         }
@@ -205,11 +206,11 @@ public class CreateObject : WindowController
                 {
                     // The first input always writes to 'nome', matching the column list built when
                     // the form was opened.
-                    values += "'nome' = '" + Connection.SanitizeString(field.GetTextValue() + field.GetDropdownValue()) + "', ";
+                    values += "'nome' = '" + Connection.SanitizeString(field.GetTextValue()) + field.GetDropdownValue() + "', ";
                 }
                 else
                 {
-                    values += "'" + Connection.SanitizeString(field.GetField().Name.ToLower().Replace(" ", "_")) + "' = '" + Connection.SanitizeString(field.GetTextValue() + field.GetDropdownValue()) + "', ";
+                    values += "'" + Connection.SanitizeString(field.GetField().Name.ToLower().Replace(" ", "_")) + "' = '" + Connection.SanitizeString(field.GetTextValue()) + field.GetDropdownValue() + "', ";
                 }
 
                 count++;
@@ -229,7 +230,7 @@ public class CreateObject : WindowController
 
             foreach (CreateObjectAttribute field in this.fieldList)
             {
-                values += "'" + Connection.SanitizeString(field.GetTextValue() + field.GetDropdownValue()) + "', ";
+                values += "'" + Connection.SanitizeString(field.GetTextValue()) + field.GetDropdownValue() + "', ";
             }
 
             values += "1)";

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Mono.Data.Sqlite;
 using System.Data;
 
 public class CreateSectionMainController : WindowController

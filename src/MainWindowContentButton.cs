@@ -498,6 +498,8 @@ public class MainWindowContentButton : MonoBehaviour, IPoolable
             foreach(ContentTextScript t in contentText) {
                 PoolingController.PoolObject(t.gameObject);
             }
+            // The pooled texts may go to another row, so this row no longer holds them.
+            contentText.Clear();
         }
 
         SetDeletableStatus(false);

@@ -2,6 +2,29 @@ using System;
 using System.Collections;
 using UnityEngine;
 
+public enum NaturalComparerOptions {
+    None
+}
+
+public enum NaturalComparerDirection {
+    Ascending
+}
+
+//! @details Compares strings in natural order ("Item 2" before "Item 10") through StringLogicalComparer.
+public class NaturalComparer : IComparer {
+    private NaturalComparerOptions options;
+    private NaturalComparerDirection direction;
+
+    public NaturalComparer(NaturalComparerOptions options, NaturalComparerDirection direction) {
+        this.options = options;
+        this.direction = direction;
+    }
+
+    public int Compare(object x, object y) {
+        return StringLogicalComparer.Compare((string)x, (string)y);
+    }
+}
+
 //! Exception launched when a matching error is encountered.
 public class NaturalComparerException : Exception {
     public NaturalComparerException(string msg) : base(msg) { }
