@@ -737,6 +737,8 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
         }
 
         currentSection = null;
+        // A reused entry may sit under another parent, so the cached one is dropped.
+        nearestParent = null;
         hideOnInvisibleComponent.enabled = false;
         this.hasPreInitialized = false;
     }

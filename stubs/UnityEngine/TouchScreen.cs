@@ -108,12 +108,15 @@ namespace UnityEngine
             return go.GetComponentsInParent<CanvasGroup>().All(g => g.interactable && g.blocksRaycasts);
         }
 
-        /// <summary>What an object shows: its name, its texts and the values of its input fields.</summary>
+        /// <summary>How deep below go it shows label: its name, its texts and the values of its
+        /// input fields; a button shows none of the buttons inside it.</summary>
         static int Distance(GameObject go, string label)
         {
             int best = Same(go.name, label) ? 0 : int.MaxValue;
+            Button own = go.GetComponent<Button>();
             foreach (var pair in Visible(go, 0))
             {
+                if (own != null && pair.Key.GetComponentInParent<Button>() != own) continue;
                 Text text = pair.Key.GetComponent<Text>();
                 InputField field = pair.Key.GetComponent<InputField>();
                 if ((text != null && Same(text.text, label)) || (field != null && Same(field.text, label)))
