@@ -109,14 +109,18 @@ namespace UnityEngine
         }
 
         /// <summary>How deep below go it shows label: its name, its texts and the values of its
-        /// input fields; a button shows none of the buttons inside it.</summary>
-        static int Distance(GameObject go, string label)
+        /// input fields; a button shows none of the buttons inside it. Seen from a control inside
+        /// go, the buttons that do not hold that control show nothing either.</summary>
+        static int Distance(GameObject go, string label, GameObject from = null)
         {
             int best = Same(go.name, label) ? 0 : int.MaxValue;
             Button own = go.GetComponent<Button>();
             foreach (var pair in Visible(go, 0))
             {
-                if (own != null && pair.Key.GetComponentInParent<Button>() != own) continue;
+                Button boundary = pair.Key.GetComponentInParent<Button>();
+                if (own != null && boundary != own) continue;
+                if (from != null && boundary != null && boundary.GetComponentsInParent<Transform>().Contains(go.transform)
+                    && !from.GetComponentsInParent<Button>().Contains(boundary)) continue;
                 Text text = pair.Key.GetComponent<Text>();
                 InputField field = pair.Key.GetComponent<InputField>();
                 if ((text != null && Same(text.text, label)) || (field != null && Same(field.text, label)))
@@ -126,12 +130,12 @@ namespace UnityEngine
         }
 
         /// <summary>How far up from go the nearest object showing label is; a label beside a field counts.</summary>
-        static int Reach(GameObject go, string label)
+        static int Reach(GameObject go, string label, bool scope = false)
         {
             int steps = 0;
             for (Transform t = go.transform; !ReferenceEquals(t, null); t = t.parent, steps++)
             {
-                int distance = Distance(t.gameObject, label);
+                int distance = Distance(t.gameObject, label, scope ? go : null);
                 if (distance != int.MaxValue) return steps * 100 + distance;
             }
             return int.MaxValue;
@@ -152,7 +156,7 @@ namespace UnityEngine
                 if (score == int.MaxValue) continue;
                 if (parts.Length > 1)
                 {
-                    int scope = Reach(pair.Key, parts[0]);
+                    int scope = Reach(pair.Key, parts[0], true);
                     if (scope == int.MaxValue) continue;
                     score += scope * 1000;
                 }
