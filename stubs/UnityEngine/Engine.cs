@@ -83,7 +83,7 @@ namespace UnityEngine
         internal static void Wake(GameObject go)
         {
             foreach (GameObject g in Subtree(go).ToList())
-                foreach (Component c in g.components.ToList()) if (g.activeInHierarchy) Wake(c);
+                foreach (Component c in g.components.ToList()) Wake(c);
         }
 
         internal static void Wake(Component c)
@@ -135,7 +135,7 @@ namespace UnityEngine
 
         internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Coroutine c in coroutines) if (c.owner == owner || ReferenceEquals(c.owner, owner)) c.done = true;
+            foreach (Coroutine c in coroutines) if (ReferenceEquals(c.owner, owner)) c.done = true;
         }
 
         internal static void Invoke(MonoBehaviour owner, string method, float delay)
