@@ -107,6 +107,7 @@ public class ContentTextScript : MonoBehaviour, IPoolable
     public void DoReset()
     {
         this.Initialize(string.Empty);
+        this.SetIsUnfolded(false);
     }
 
     public void DoActivate()
