@@ -9,10 +9,12 @@
 //   quit
 // What is inactive, under a CanvasGroup of alpha 0 or inside a collapsed RectMask2D is not seen
 // and cannot be touched. After each command enough frames run for the slide animations to end.
+// As on the phone, an exception thrown by a listener the touch fires is logged and the app goes on.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine.UI;
 
 namespace UnityEngine
@@ -174,7 +176,8 @@ namespace UnityEngine
             Button button = Find<Button>(target, false);
             if (button == null) return "nothing to tap: " + target;
             if (!button.interactable || !Touchable(button.gameObject)) return "not interactable: " + target;
-            button.onClick.Invoke();
+            try { button.onClick.Invoke(); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return string.Empty;
         }
 
@@ -190,6 +193,7 @@ namespace UnityEngine
                 if (!control.interactable || !Touchable(control.gameObject)) return "not interactable: " + words;
                 try { use(control, string.Join(" ", parts.Skip(count))); }
                 catch (ArgumentException e) { return e.Message; }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
                 return string.Empty;
             }
             return "not found: " + words;
