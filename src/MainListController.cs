@@ -63,13 +63,13 @@ public class MainListController : WindowController
         }
         rows.Clear();
 
-        // A section deleted meanwhile has no table left to show.
+        // A section deleted meanwhile has no table left to show, and no tabs.
+        tabs.SetTabs(section);
         if (!section.IsTable())
         {
             return;
         }
 
-        tabs.SetTabs(section);
         List<SQLReturn> records = CustomObject.GetAll(section);
         for (int i = 0; i < records.Count; i++)
         {

@@ -44,6 +44,7 @@ public class MainWindow : Singleton<MainWindow>
     public static void RefreshWindow()
     {
         Instance.CurrentWindow.RefreshContentObjects();
+        Instance.headerTitle.text = Instance.CurrentWindow.GetHeaderTitle();
     }
 
     public void SetCurrentWindow(WindowType type)

@@ -19,6 +19,10 @@ public class TabsManager : Singleton<TabsManager>
             Destroy(tab.gameObject);
         }
         tabs.Clear();
+        if (!section.IsTable())
+        {
+            return;
+        }
 
         foreach (Field column in section.sectionFieldsName)
         {

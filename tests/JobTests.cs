@@ -66,6 +66,9 @@ public class JobTests
         Assert.DoesNotContain("[Ver tudo]", App.Screen());
         App.Do("tap " + LongName, "tap Ver tudo");
         Assert.Contains("Texto Completo | " + LongName + " | [Ok]", App.Screen());
+        App.Do("tap Ok", "tap Menu", "tap Armaduras");
+        Assert.Contains("Cota de Malha | 4\nTotal | 6", App.Screen());
+        Assert.DoesNotContain("[Ver tudo]", App.Screen());
     }
 
     [Fact]
@@ -183,13 +186,14 @@ public class JobTests
     public void DeletedSectionLosesItsRowTableAndCaptions()
     {
         App.Start();
-        App.Do("tap Nova seção", "type SectionName Poções", "tap Concluir", "tap Ok");
+        App.Do("tap Nova seção", "type SectionName Poções", "tap Adicionar coluna", "type ColumnName Preço", "tap Concluir", "tap Ok");
         App.Do("tap Menu", "tap Editar seções");
         Assert.StartsWith("nothing to tap", TouchScreen.Execute("tap Armas / Apagar"));
         App.Do("tap Poções / Apagar");
         Assert.Contains("Tem CERTEZA que deseja apagar a seção 'Poções'?", App.Screen());
         App.Do("tap Sim");
-        Assert.DoesNotContain("[Poções]", App.Screen());
+        Assert.DoesNotContain("Poções", App.Screen());
+        Assert.DoesNotContain("Nome | Preço", App.Screen());
         Assert.Equal(string.Empty, Query("select id from section where id = 10") + Query("select name from sqlite_master where name = 'Poções'") + Query("select id from subtitlesSection where idSection = 10"));
     }
 
