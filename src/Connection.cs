@@ -55,26 +55,16 @@ public class Connection : Singleton<Connection>
     }
 
     /// <summary>
-    /// Backslashes are doubled first, so the ones added for % and _ afterwards are not doubled
-    /// again.
+    /// SQLite reads backslashes, % and _ literally inside quotes, so they are kept as typed.
     /// </summary>
     public static string SanitizeString(string str)
     {
         if (str == null) return string.Empty;
-        if (str.Contains(@"\")) {
-            str = str.Replace(@"\", @"\\");
-        }
         if (str.Contains("\0")) {
             str = str.Replace("\0", @"\\0");
         }
         if(str.Contains("'")) {
             str = str.Replace("'", "\"");
-        }
-        if (str.Contains("%")) {
-            str = str.Replace("%", @"\%");
-        }
-        if (str.Contains("_")) {
-            str = str.Replace("_", @"\_");
         }
         if (str.Contains("|")) {
             str = str.Replace("|", "");

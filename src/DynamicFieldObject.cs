@@ -67,9 +67,9 @@ public class DynamicFieldObject : CustomObject {
 						// Unlike Field, HasWeight is set only when a matching row exists, not just
 						// when the column does.
 						HasWeight = true;
-						// The weight is read as a 16-bit integer. Failures are swallowed and leave
-						// the values reached so far.
-						Weight = readerWeight.GetInt16 (0);
+						// The weight is read as a 32-bit integer, the size of Weight. Failures are
+						// swallowed and leave the values reached so far.
+						Weight = readerWeight.GetInt32 (0);
 					}
 				}
 			}

@@ -88,6 +88,7 @@ public class Section : SQLObject
     #region thread
     public Section()
     {
+        fields = new List<Field>();
         sectionFieldsName = new List<Field>();
     }
 
@@ -137,7 +138,7 @@ public class Section : SQLObject
         }
         else
         {
-            reader = Connection.ExecuteQuery("SELECT * FROM section where parentSection = :p0", fields[0].Name);
+            reader = Connection.ExecuteQuery("SELECT * FROM section where parentSection = :p0", Id);
             if (SubCategories == null) {
                 SubCategories = new List<Section>();
             }

@@ -111,10 +111,10 @@ public class JobTests
         App.Do("tap +");
         Assert.Contains("Alcance | Valor: [] | Opcoes: <metros> of metros | Toque | Pessoal", App.Screen());
         Assert.StartsWith("not interactable", TouchScreen.Execute("tap Aplicar"));
-        App.Do("type Nome Machado", "type Dano 1d10", "type Alcance 12", "type Descrição Pesado.");
+        App.Do("type Nome Machado", "type Dano 1d10", "type Alcance 12", "type Descrição Pesado, 50% mais_lento.");
         App.Do("tap Aplicar", "tap Machado");
-        Assert.Contains("Machado | 1d10\nAlcance: 12 metros | Descrição: Pesado.", App.Screen());
-        Assert.Equal("4,Machado,1d10,12|1,Pesado.,1;", Query("select * from Armas where id = 4"));
+        Assert.Contains("Machado | 1d10\nAlcance: 12 metros | Descrição: Pesado, 50% mais_lento.", App.Screen());
+        Assert.Equal("4,Machado,1d10,12|1,Pesado, 50% mais_lento.,1;", Query("select * from Armas where id = 4"));
     }
 
     [Fact]

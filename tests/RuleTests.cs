@@ -36,9 +36,9 @@ public class RuleTests
     }
 
     [Fact]
-    public void SanitizeStringEscapesAndDropsWhatWouldBreakAQuery()
+    public void SanitizeStringKeepsWhatSQLiteReadsLiterallyAndDropsWhatWouldBreakAQuery()
     {
-        Assert.Equal(@"a\\b \%s \_x ""q"" ab", Connection.SanitizeString(@"a\b %s _x 'q' a|b"));
+        Assert.Equal(@"a\b 50% _x ""q"" ab", Connection.SanitizeString(@"a\b 50% _x 'q' a|b"));
         Assert.Equal(string.Empty, Connection.SanitizeString(null));
     }
 
