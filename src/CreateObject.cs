@@ -117,6 +117,7 @@ public class CreateObject : WindowController
 
         // Removes the trailing ", " left by the loop.
         fields = fields.TrimEnd(new char[] {' ', ','});
+        StopAllCoroutines();
         StartCoroutine(ShowWindow());
         this.isEditing = false;
     }
@@ -153,6 +154,7 @@ public class CreateObject : WindowController
         }
 
         this.fields = fields.TrimEnd(new char[] {' ', ','});
+        StopAllCoroutines();
         StartCoroutine(ShowWindow());
 
         this.isEditing = true;
@@ -256,6 +258,7 @@ public class CreateObject : WindowController
 
     public override void DeactivateWindow()
     {
+        StopAllCoroutines();
         StartCoroutine(this.HideWindow());
         // IsFinalizing stays true until the hide animation finishes and the inputs are destroyed.
         this.IsFinalizing = true;
@@ -289,8 +292,7 @@ public class CreateObject : WindowController
 
     public override void RefreshContentObjects()
     {
-        // The hide and the rebuild both start here; HideWindow later destroys fieldList, including
-        // the inputs just rebuilt.
+        // The rebuild stops the hide started here, so the inputs just rebuilt stay on screen.
         this.DeactivateWindow();
         this.UpdateContentObjects(this.currentSection);
     }

@@ -56,7 +56,7 @@ public class CreateObjectAttribute : MonoBehaviour
             SetDropDownElements(objects);
         }
         dropdown.value = 0;
-        CalibrateFields(columnBaseSection.Name, 1);
+        CalibrateFields(columnBaseSection.Name, dropdownObjects.Count > 0 ? dropdownObjects[0].Id : 1);
         return this;
     }
 
@@ -209,6 +209,6 @@ public class CreateObjectAttribute : MonoBehaviour
     private void CheckInputFieldValue(string str)
     {
         // Replacing newlines with spaces keeps the value on one line.
-        inputField.text = str.Replace(System.Environment.NewLine, " ");
+        inputField.text = ExtensionMethods.MyExtensions.RemoveLineEndings(str);
     }
 }

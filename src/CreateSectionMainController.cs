@@ -278,9 +278,9 @@ public class CreateSectionMainController : WindowController
             {
                 queryColumns += "'";
 
-                // Values are looked up by the exact field name, so the match is case-sensitive
-                // here.
-                Field _res = obj.fields.Find(delegate (Field a) { return a.Name == newTableFields[columnIndex].Name; });
+                // Values are looked up by name whatever its case, as the columns were matched
+                // above.
+                Field _res = obj.fields.Find(delegate (Field a) { return a.Name.ToLower() == newTableFields[columnIndex].Name.ToLower(); });
                 queryColumns += (_res.rawValue ?? string.Empty).Replace("'", "''");
 
                 queryColumns += "', ";
@@ -316,7 +316,7 @@ public class CreateSectionMainController : WindowController
         {
             // Dropping the old table before the rename frees its name when the section keeps the
             // same name.
-            string query = "DROP table " + "'"+OLDName+"'";
+            string query = "DROP table " + "'"+OLDName.Replace("'", "''")+"'";
             Connection.ExecuteQuery(query).Close();
         }
         catch (System.Exception ie)
@@ -461,14 +461,16 @@ public class CreateSectionMainController : WindowController
         if (isEditing)
         {
             // The edit path rebuilds the table in the order create copy, copy rows, drop old,
-            // update section row, rename copy, then replace column metadata. Each step's return
-            // value is ignored, so the next step runs even if an earlier one failed.
+            // update section row, rename copy, then replace column metadata. The old table is
+            // dropped only once the copy holds its rows; the later steps' results are ignored.
             OLDName = currentSection.Name;
             NEWName = SectionName.text;
             OLDID = currentSection.Id;
 
-            CreateNewTable();
-            PassDataFromOldTableToNew();
+            if (!CreateNewTable() || !PassDataFromOldTableToNew())
+            {
+                return;
+            }
             DeleteOldTable();
             if(OLDName != NEWName)
             {
@@ -523,16 +525,18 @@ public class CreateSectionMainController : WindowController
                 Connection.ExecuteQuery(query).Close();
             }
 
-            catch (System.Exception)
+            catch (System.Exception ie)
             {
-                // On a failure other than a name clash, execution goes on to insert the section
-                // row anyway.
+                // Only a name clash gets a popup. Any other failure is logged, and no section row
+                // is written for the missing table.
                 var error = Connection.LastError;
                 if (error == SQLError.TableAlreadyExists)
                 {
                     PopUpController.Show("Erro", "Já existe uma seção com este nome.", "Ok", null);
                     return;
                 }
+                Debug.LogError("Error creating table: " + ie.Message);
+                return;
             }
 
             // New sections are always placed under the "Homebrew" parent.
@@ -584,6 +588,7 @@ public class CreateSectionMainController : WindowController
 
     public override void DeactivateWindow()
     {
+        StopAllCoroutines();
         StartCoroutine(HideWindow());
         IsFinalizing = true;
         isEditing = false;
@@ -669,6 +674,7 @@ public class CreateSectionMainController : WindowController
         }
 
         Alpha = 1;
+        StopAllCoroutines();
         StartCoroutine(ShowWindow());
     }
 
@@ -690,6 +696,7 @@ public class CreateSectionMainController : WindowController
             field.transform.SetSiblingIndex(i - 1);
         }
 
+        StopAllCoroutines();
         StartCoroutine(ShowWindow());
         isEditing = true;
     }

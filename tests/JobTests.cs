@@ -109,6 +109,9 @@ public class JobTests
     {
         App.Start();
         App.Do("tap +");
+        MainWindow.RefreshWindow();
+        TouchScreen.Frames(TouchScreen.FramesPerCommand);
+        Assert.Equal(Vector2.zero, UnityEngine.Object.FindObjectOfType<CreateObject>().containerRectTransform.anchoredPosition);
         Assert.Contains("Alcance | Valor: [] | Opcoes: <metros> of metros | Toque | Pessoal", App.Screen());
         Assert.StartsWith("not interactable", TouchScreen.Execute("tap Aplicar"));
         App.Do("type Nome Machado", "type Dano 1d10", "type Alcance 12", "type Descrição Pesado, 50% mais_lento.");
@@ -145,7 +148,10 @@ public class JobTests
     public void NewSectionIsCheckedWrittenAndOpenedUnderHomebrew()
     {
         App.Start();
-        App.Do("tap Nova seção", "tap Concluir");
+        MainWindow.ChangeWindow(WindowType.CreateSection);
+        App.Do("tap Cancelar");
+        Assert.DoesNotContain("Adicionar coluna", App.Screen());
+        App.Do("tap Menu", "tap Nova seção", "tap Concluir");
         Assert.Contains("Novas tabelas são sempre criadas dentro da categoria 'Homebrew'!", App.Screen());
         App.Do("tap Ok");
         Assert.Contains("É necessário digitar um nome para a categoria!", App.Screen());
@@ -157,7 +163,9 @@ public class JobTests
         Assert.Contains("ColumnName: [Preço] | Tipo: <Texto> of Texto | Distâncias | [Descer] | [Remover]", App.Screen());
         App.Do("tap Preço / Descer");
         Assert.Contains("ColumnName: [Distâncias] | Tipo: <Distâncias> of Texto | Distâncias | [Descer] | [Remover]\nColumnName: [Preço] | Tipo: <Texto> of Texto | Distâncias | [Subir] | [Remover]", App.Screen());
-        App.Do("tap Concluir");
+        App.Do("tap Adicionar coluna", "type ColumnName Preço", "tap Concluir");
+        Assert.Equal(string.Empty, Query("select id from section where name = 'Poções'"));
+        App.Do("tap Preço / Remover", "tap Concluir");
         Assert.Contains("Poções | [Menu]", App.Screen());
         Assert.Contains("Nome | Distâncias | Preço", App.Screen());
         App.Do("tap Menu");
@@ -175,9 +183,11 @@ public class JobTests
         App.Do("tap +", "type Nome Cura", "type Preço 50", "type Descrição Fecha feridas.", "tap Aplicar");
         App.Do("tap Menu", "tap Editar seções", "tap Poções / Alterar");
         Assert.Contains("SectionName: [Poções]\nNameInputField: [Nome]\nColumnName: [Preço]", App.Screen());
-        App.Do("tap Adicionar coluna", "type ColumnName Peso", "type SectionName Elixires", "tap Concluir");
+        App.Do("tap Adicionar coluna", "type ColumnName Preço", "tap Concluir");
+        Assert.Equal("1,Cura,50,Fecha feridas.,1;", Query("select * from Poções"));
+        App.Do("type ColumnName Peso", "type Preço preço", "type SectionName Elixires", "tap Concluir");
         Assert.Contains("Elixires | [Menu]", App.Screen());
-        Assert.Contains("Nome | Preço | Peso\nCura | 50 | -", App.Screen());
+        Assert.Contains("Nome | preço | Peso\nCura | 50 | -", App.Screen());
         Assert.Equal("1,Cura,50,,Fecha feridas.,1;", Query("select * from Elixires"));
         Assert.Equal(string.Empty, Query("select name from sqlite_master where name like 'Po%'"));
     }
