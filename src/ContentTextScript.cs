@@ -90,9 +90,8 @@ public class ContentTextScript : MonoBehaviour, IPoolable
         if (status)
         {
             this.separator.color = this.selectedColor;
-            // Uses > 70 here but >= 70 in Initialize, so a string of exactly 70 characters gets a
-            // listener but never shows the icon.
-            if (value.Length > 70)
+            // The same 70 characters as in Initialize, where the listener is set.
+            if (value.Length >= 70)
             {
                 this.expandIcon.gameObject.SetActive(true);
             }

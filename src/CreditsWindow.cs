@@ -77,6 +77,7 @@ public class CreditsWindow : WindowController
         // It must be active before StartCoroutine, because coroutines cannot start on an inactive
         // object.
         gameObject.SetActive(true);
+        StopAllCoroutines();
         StartCoroutine(_showWindow());
     }
 
@@ -99,6 +100,7 @@ public class CreditsWindow : WindowController
 
     public override void DeactivateWindow()
     {
+        StopAllCoroutines();
         StartCoroutine(HideWindow());
     }
 

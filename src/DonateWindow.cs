@@ -84,6 +84,7 @@ public class DonateWindow : WindowController
     private void ShowWindow()
     {
         this.gameObject.SetActive(true);
+        StopAllCoroutines();
         StartCoroutine(_showWindow());
     }
 
@@ -111,6 +112,7 @@ public class DonateWindow : WindowController
 
     public override void DeactivateWindow()
     {
+        StopAllCoroutines();
         StartCoroutine(this.HideWindow());
     }
 

@@ -22,7 +22,8 @@ public class FilledGridLayout : MonoBehaviour
     
     void Update()
     {
-        // Cells are recomputed only when the screen or this rect changes size, not every frame.
+        // Cells are recomputed only when the screen or this rect changes size, or the children
+        // count changes, not every frame.
         if (this.HasUpdatedScreen())
         {
             this.UpdateChildren();
@@ -48,7 +49,7 @@ public class FilledGridLayout : MonoBehaviour
              * but also a spacing between them. Thus we have to take into account the spacing
              * quantity to divide how much space the children will have.
              */
-            float adjustedWidth = this.rectTransform.rect.width - (this.gridLayoutGroup.spacing.x * this.transform.childCount);
+            float adjustedWidth = this.rectTransform.rect.width - (this.gridLayoutGroup.spacing.x * (this.transform.childCount - 1));
             this.SetChildrenSize(adjustedWidth / this.transform.childCount, this.rectTransform.rect.height);
         }
     }
@@ -57,11 +58,12 @@ public class FilledGridLayout : MonoBehaviour
     {
         // Both screen size and own rect are tracked, since the rect can change without the screen
         // changing.
-        bool updatedScreen = (this.m_LastKnownScreenSize.x != Screen.width || this.m_LastKnownScreenSize.y != Screen.height || this.m_LastKnownMeScreenSize.x != this.rectTransform.rect.width || this.m_LastKnownMeScreenSize.y != this.rectTransform.rect.height);
+        bool updatedScreen = (this.m_LastKnownScreenSize.x != Screen.width || this.m_LastKnownScreenSize.y != Screen.height || this.m_LastKnownMeScreenSize.x != this.rectTransform.rect.width || this.m_LastKnownMeScreenSize.y != this.rectTransform.rect.height || this.childCount != this.transform.childCount);
         // Stored after comparing, so the first call reports a change because the stored sizes
         // start at zero.
         m_LastKnownScreenSize.Set(Screen.width, Screen.height);
         m_LastKnownMeScreenSize.Set(rectTransform.rect.width, rectTransform.rect.height);
+        childCount = transform.childCount;
         return updatedScreen;
     }
 

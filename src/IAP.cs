@@ -4,8 +4,8 @@ using UnityEngine.Purchasing;
 
 /// <summary>
 /// Singleton store listener for the donation products. Start and Update both call
-/// InitializePurchasing, so setup is retried every frame until it succeeds or the component is
-/// disabled.
+/// InitializePurchasing, so setup is retried on every frame with none in flight until it succeeds
+/// or the component is disabled.
 /// </summary>
 public class IAP : Singleton<IAP>, IStoreListener
 {
@@ -43,6 +43,8 @@ public class IAP : Singleton<IAP>, IStoreListener
     /// this. An empty value means nothing is pending.
     /// </summary>
     private string productBought = string.Empty;
+    // True from the call to the store until it answers, so setup is not started again meanwhile.
+    private bool isInitializing;
 
 
      // Start Unity IAP, this is called first when the instance is enabled.
@@ -72,8 +74,8 @@ public class IAP : Singleton<IAP>, IStoreListener
     // Initialize Unity IAP
     public void InitializePurchasing()
     {
-        //// If we have already connected to Purchasing ...
-        if (IsInitialized())
+        //// If we have already connected to Purchasing, or are connecting ...
+        if (IsInitialized() || isInitializing)
         {
             // ... we are already initialized
             return;
@@ -120,6 +122,7 @@ public class IAP : Singleton<IAP>, IStoreListener
 
         // Kick off the remainder of the set-up with an asynchrounous call, passing the configuration 
         // and this class' instance. Expect a response either in OnInitialized or OnInitializeFailed.
+        isInitializing = true;
         UnityPurchasing.Initialize(this, builder);
     }
 
@@ -240,6 +243,7 @@ public class IAP : Singleton<IAP>, IStoreListener
     {
         PopUpController.StopLoading();
         productBought = string.Empty;
+        isInitializing = false;
 
         // Purchasing set-up has not succeeded, check error for reason. Consider sharing this reason with the user.
         this.enabled = false;

@@ -103,7 +103,8 @@ public abstract class Option
         // With no persisted file, the build's Resources copy is first written to the persistent
         // path so the read below finds it. If that resource is missing, the read fails and null is
         // returned.
-        if (loadFromBuild || !File.Exists(path)) {
+        bool copiedFromBuild = loadFromBuild || !File.Exists(path);
+        if (copiedFromBuild) {
             Debug.Log("Loading " + type.FullName + " from build...");
 
             TextAsset ts = 
@@ -147,8 +148,8 @@ public abstract class Option
 
 
 		// Encrypted files are decrypted from their raw bytes, and a decryption failure also yields
-		// null. The text read above is then unused.
-		if (isEncrypted)
+		// null. The text read above is then unused. A copy just made from the build is plain XML.
+		if (isEncrypted && !copiedFromBuild)
 		{
             byte[] bytes = File.ReadAllBytes(path);
 

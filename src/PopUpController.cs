@@ -171,6 +171,7 @@ public class PopUpController : Singleton<PopUpController>
     private void ShowLoadingIcon()
     {
         Title.text = "Carregando...";
+        Title.gameObject.SetActive(true);
         Description.gameObject.SetActive(false);
         Button1.gameObject.SetActive(false);
         Button2.gameObject.SetActive(false);

@@ -49,9 +49,9 @@ public static class RendererExtensions
     //! @param camera The camera used to render.
     //! @return Check if any of the bounds of the rectangle are visible in the camera's screen.
     public static bool IsVisibleFrom(this RectTransform rectTransform, Camera camera) {
-        // Two corners are enough. With fewer, a rectangle larger than the screen in either
+        // One corner is enough. With none, a rectangle larger than the screen in either
         // dimension still counts, since it can span the view with every corner off screen.
-        bool visible = CountCornersVisibleFrom(rectTransform, camera) >= 2;
+        bool visible = CountCornersVisibleFrom(rectTransform, camera) >= 1;
         if (!visible){
             if(rectTransform.rect.height > Screen.height || rectTransform.rect.width > Screen.width){
                 visible = true;

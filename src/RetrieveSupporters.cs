@@ -27,7 +27,15 @@ public class RetrieveSupporters : MonoBehaviour
     // Retrieve the names on txt
     private void Check()
     {
-        string WebsiteContents = new WebClient().DownloadString("http://www.studio.example/OldDragonCompendium/supporters.txt");
+        string WebsiteContents = string.Empty;
+        // Offline, or with the site down, there are no names and the label is hidden.
+        try
+        {
+            WebsiteContents = new WebClient().DownloadString("http://www.studio.example/OldDragonCompendium/supporters.txt");
+        }
+        catch (WebException)
+        {
+        }
        List<string> tmp = new List<string>(WebsiteContents.Split(new string[] {"\r", "\n" }, StringSplitOptions.RemoveEmptyEntries));
         // Lines starting with "//" or "#" are treated as comments in the remote file and never
         // shown.

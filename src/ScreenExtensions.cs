@@ -15,6 +15,7 @@ public static class ScreenExtensions {
     //! @return Returns True if the device is a tablet, False if not.
     public static bool IsTablet()
     {
-        return DiagonalInchesSize() > 6.5f;
+        // A density of 0 means the device does not report it; such a device is not a tablet.
+        return Screen.dpi > 0 && DiagonalInchesSize() > 6.5f;
     }
 }

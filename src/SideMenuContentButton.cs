@@ -504,12 +504,19 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
         // below.
         Destroy(this.gameObject);
 
-        // The cast assumes the current window is the main list; if the open list shows the deleted
-        // section it is refreshed.
-        if (((MainListController)Singleton<MainWindow>.Instance.CurrentWindow).GetCurrentSection().Id ==
-            currentSection.Id)
+        // If the list shows the deleted section it is refreshed, with the header when it is the
+        // current window.
+        MainListController mainList = Singleton<MainWindow>.Instance.mainList;
+        if (mainList.GetCurrentSection().Id == currentSection.Id)
         {
-            MainWindow.RefreshWindow();
+            if (Singleton<MainWindow>.Instance.CurrentWindow == mainList)
+            {
+                MainWindow.RefreshWindow();
+            }
+            else
+            {
+                mainList.RefreshContentObjects();
+            }
         }
 
         // Tells the parent to drop this entry and shrink.
@@ -737,8 +744,14 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
         }
 
         currentSection = null;
-        // A reused entry may sit under another parent, so the cached one is dropped.
+        // A reused entry may sit under another parent, so the cached one is dropped, and it starts
+        // folded at its own height, unhighlighted.
         nearestParent = null;
+        isOpen = false;
+        currentTransitionStatus = WindowStatus.Hidden;
+        rectTransform.sizeDelta = new Vector2(rectTransform.rect.width, originalHeight);
+        horizontalSeparatorLine.percentageX = 0;
+        backgroundImage.color = Color.clear;
         hideOnInvisibleComponent.enabled = false;
         this.hasPreInitialized = false;
     }

@@ -44,7 +44,7 @@ public class JobTests
     public void SideMenuUnfoldsInNaturalOrderFoldsAndOpensATable()
     {
         App.Start();
-        App.Do("tap Magias");
+        App.Do("tap +", "type Nome Luz", "tap Aplicar", "tap Menu", "tap Magias");
         Assert.Contains("[Nível 1] | [Nível 2] | [Nível 10]", App.Screen());
         App.Do("tap Magias");
         Assert.DoesNotContain("Nível 2", App.Screen());
@@ -205,6 +205,8 @@ public class JobTests
         Assert.DoesNotContain("Poções", App.Screen());
         Assert.DoesNotContain("Nome | Preço", App.Screen());
         Assert.Equal(string.Empty, Query("select id from section where id = 10") + Query("select name from sqlite_master where name = 'Poções'") + Query("select id from subtitlesSection where idSection = 10"));
+        App.Do("tap Menu", "tap Nova seção", "type SectionName Elixires", "tap Concluir", "tap Menu", "tap Créditos", "tap Menu", "tap Elixires / Apagar", "tap Sim", "tap Fechar");
+        Assert.DoesNotContain("Elixires", App.Screen());
     }
 
     [Fact]
@@ -244,12 +246,20 @@ public class JobTests
         App.Do("tap Fechar");
         Assert.DoesNotContain("Hall dos Apoiadores", App.Screen());
         Assert.Contains("Armas | [Menu]", App.Screen());
+        MainWindow.ChangeWindow(WindowType.Credits);
+        App.Do("tap Fechar");
+        Assert.DoesNotContain("Avalie-nos", App.Screen());
     }
 
     [Fact]
     public void DonationsGoToTheStoreOrToPayPal()
     {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
         App.Start();
+        Console.SetOut(console);
+        Assert.Single(log.ToString().Split('\n'), line => line.StartsWith("OnInitialized: PASS"));
         App.Do("tap Doar", "tap R$ 7");
         Assert.Contains("Erro | Ocorreu um problema ao receber sua doação. Por favor, tente novamente. \n Erro: PaymentDeclined", App.Screen());
         UnityPurchasing.ApproveNextPurchase();
@@ -259,6 +269,9 @@ public class JobTests
         App.Do("tap Demorou!", "tap Personalizada");
         Assert.Contains("Para fazer uma doação personalizada", App.Screen());
         Assert.Contains("OpenURL: https://www.paypal.com/", App.Do("tap Sim"));
+        MainWindow.ChangeWindow(WindowType.Donate);
+        App.Do("tap Fechar");
+        Assert.DoesNotContain("Personalizada", App.Screen());
     }
 
     [Fact]
@@ -266,6 +279,7 @@ public class JobTests
     {
         App.Start();
         Assert.DoesNotContain("OpenURL", App.Do("tap Créditos", "tap Instagram"));
+        Assert.Null(UnityEngine.Object.FindObjectOfType<RetrieveSupporters>());
         Assert.Contains("OpenURL: http://instagram.com/examplestudio", App.Do("tap Sim"));
         Assert.DoesNotContain("OpenURL", App.Do("tap Twitter", "tap Não"));
         Assert.Contains("Store page opened for YOUR_BUNDLE_ID", App.Do("tap Avalie-nos"));

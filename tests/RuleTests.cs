@@ -62,6 +62,7 @@ public class RuleTests
         SectionSettingsCollection decrypted = Option.Load<SectionSettingsCollection>(false, true);
         Assert.Equal(3, decrypted.lastSectionID);
         Assert.True(decrypted.IsItemUnfolded(new Section(2), 1));
+        Assert.Equal(2, Option.Load<SectionSettingsCollection>(true, true).lastSectionID);
     }
 
     [Fact]
@@ -122,6 +123,10 @@ public class PopUpQueueTests
     public void AMessageWaitsForTheLoadingOverlayToClose()
     {
         App.Start();
+        PopUpController.Show("Sem título.");
+        TouchScreen.Frames(60);
+        PopUpController.CloseInfo();
+        TouchScreen.Frames(60);
         PopUpController.ShowLoading();
         PopUpController.Show("Aviso", "Depois do carregamento.", "Ok");
         TouchScreen.Frames(60);
