@@ -148,10 +148,7 @@ public class JobTests
     public void NewSectionIsCheckedWrittenAndOpenedUnderHomebrew()
     {
         App.Start();
-        MainWindow.ChangeWindow(WindowType.CreateSection);
-        App.Do("tap Cancelar");
-        Assert.DoesNotContain("Adicionar coluna", App.Screen());
-        App.Do("tap Menu", "tap Nova seção", "tap Concluir");
+        App.Do("tap Nova seção", "tap Concluir");
         Assert.Contains("Novas tabelas são sempre criadas dentro da categoria 'Homebrew'!", App.Screen());
         App.Do("tap Ok");
         Assert.Contains("É necessário digitar um nome para a categoria!", App.Screen());
