@@ -30,12 +30,21 @@ static class App
     /// <summary>Runs the commands; returns what they printed and what the app logged.</summary>
     public static string Do(params string[] commands)
     {
+        return Logged(() =>
+        {
+            foreach (string command in commands) Console.WriteLine(TouchScreen.Execute(command));
+        });
+    }
+
+    /// <summary>Runs the action; returns what it printed.</summary>
+    public static string Logged(Action action)
+    {
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
         Console.SetOut(output);
         try
         {
-            foreach (string command in commands) output.WriteLine(TouchScreen.Execute(command));
+            action();
         }
         finally
         {

@@ -251,12 +251,8 @@ public class JobTests
     [Fact]
     public void DonationsGoToTheStoreOrToPayPal()
     {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        App.Start();
-        Console.SetOut(console);
-        Assert.Single(log.ToString().Split('\n'), line => line.StartsWith("OnInitialized: PASS"));
+        string log = App.Logged(() => App.Start());
+        Assert.Single(log.Split('\n'), line => line.StartsWith("OnInitialized: PASS"));
         App.Do("tap Doar", "tap R$ 7");
         Assert.Contains("Erro | Ocorreu um problema ao receber sua doação. Por favor, tente novamente. \n Erro: PaymentDeclined", App.Screen());
         UnityPurchasing.ApproveNextPurchase();
