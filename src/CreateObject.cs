@@ -245,14 +245,14 @@ public class CreateObject : WindowController
         // The list window is switched to and refreshed after the write so it shows the new or
         // changed row.
         MainWindow.ChangeWindow(WindowType.MainList, currentSection.Id);
-        ((MainListController)Singleton<MainWindow>.Instance.CurrentWindow).SetDirty();
-        ((MainListController)Singleton<MainWindow>.Instance.CurrentWindow).UpdateContentObjects();
-        Singleton<SideMenu>.Instance.UpdateList();
+        ((MainListController)MainWindow.Instance.CurrentWindow).SetDirty();
+        ((MainListController)MainWindow.Instance.CurrentWindow).UpdateContentObjects();
+        SideMenu.Instance.UpdateList();
     }
 
     public override void CancelCreation()
     {
-        Singleton<MainWindow>.Instance.SetCurrentWindow(WindowType.MainList);
+        MainWindow.Instance.SetCurrentWindow(WindowType.MainList);
         this.DeactivateWindow();
     }
 

@@ -489,8 +489,8 @@ public class CreateSectionMainController : WindowController
             // The list is opened on the same section id, since editing keeps the id of the section
             // row.
             MainWindow.ChangeWindow(WindowType.MainList, OLDID);
-            ((MainListController)Singleton<MainWindow>.Instance.CurrentWindow).SetDirty();
-            ((MainListController)Singleton<MainWindow>.Instance.CurrentWindow).UpdateContentObjects();
+            ((MainListController)MainWindow.Instance.CurrentWindow).SetDirty();
+            ((MainListController)MainWindow.Instance.CurrentWindow).UpdateContentObjects();
         }
 
         else
@@ -575,7 +575,7 @@ public class CreateSectionMainController : WindowController
             MainWindow.ChangeWindow(WindowType.MainList, nw.Id);
         }
 
-        Singleton<SideMenu>.Instance.UpdateList();
+        SideMenu.Instance.UpdateList();
     }
 
     public override void CancelCreation()

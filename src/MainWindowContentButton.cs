@@ -466,7 +466,7 @@ public class MainWindowContentButton : MonoBehaviour, IPoolable
 
     private void Edit()
     {
-        Singleton<MainWindow>.Instance.EditObject(currentObject);
+        MainWindow.Instance.EditObject(currentObject);
     }
 
     private void SetDeletableStatus(bool deletable)

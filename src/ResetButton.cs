@@ -35,7 +35,7 @@ public class ResetButton : MonoBehaviour
 
         try
         {
-            System.IO.File.Delete(Application.persistentDataPath + "/" + Singleton<Connection>.Instance.databaseName);
+            System.IO.File.Delete(Application.persistentDataPath + "/" + Connection.Instance.databaseName);
         }catch(System.Exception)
         {
 

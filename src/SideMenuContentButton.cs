@@ -458,7 +458,7 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
 
     public void Edit()
     {
-        Singleton<MainWindow>.Instance.EditSection(currentSection);
+        MainWindow.Instance.EditSection(currentSection);
     }
 
     /// <summary>
@@ -506,10 +506,10 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
 
         // If the list shows the deleted section it is refreshed, with the header when it is the
         // current window.
-        MainListController mainList = Singleton<MainWindow>.Instance.mainList;
+        MainListController mainList = MainWindow.Instance.mainList;
         if (mainList.GetCurrentSection().Id == currentSection.Id)
         {
-            if (Singleton<MainWindow>.Instance.CurrentWindow == mainList)
+            if (MainWindow.Instance.CurrentWindow == mainList)
             {
                 MainWindow.RefreshWindow();
             }
@@ -542,8 +542,8 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
 
             // The entry of the table currently shown is highlighted and its parent category is
             // unfolded so it is visible.
-            if (Singleton<MainWindow>.Instance.CurrentWindowType == WindowType.MainList &&
-                ((MainListController)Singleton<MainWindow>.Instance.CurrentWindow).GetCurrentSection().Id ==
+            if (MainWindow.Instance.CurrentWindowType == WindowType.MainList &&
+                ((MainListController)MainWindow.Instance.CurrentWindow).GetCurrentSection().Id ==
                 currentSection.Id)
             {
                 backgroundImage.color = Color.white;
@@ -570,8 +570,8 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
     {
         if (currentSection.IsTable())
         {
-            if (Singleton<MainWindow>.Instance.CurrentWindowType == WindowType.MainList &&
-                ((MainListController)Singleton<MainWindow>.Instance.CurrentWindow).GetCurrentSection().Id ==
+            if (MainWindow.Instance.CurrentWindowType == WindowType.MainList &&
+                ((MainListController)MainWindow.Instance.CurrentWindow).GetCurrentSection().Id ==
                 currentSection.Id)
             {
                 backgroundImage.color = Color.white;
