@@ -431,7 +431,7 @@ public class CreateSectionMainController : WindowController
         return SectionName.text.Trim() == string.Empty;
     }
 
-    private bool AllCOlumnsFilled()
+    private bool AllColumnsFilled()
     {
         foreach (CreationColumnObject field in ColumnsViewPort.GetComponentsInChildren<CreationColumnObject>())
         {
@@ -452,7 +452,7 @@ public class CreateSectionMainController : WindowController
             return;
         }
 
-        if (!AllCOlumnsFilled())
+        if (!AllColumnsFilled())
         {
             PopUpController.Show("Erro", "É necessário digitar um nome para cada coluna!", "Ok", null);
             return;
@@ -559,7 +559,7 @@ public class CreateSectionMainController : WindowController
 
             foreach (CreationColumnObject field in ColumnsViewPort.GetComponentsInChildren<CreationColumnObject>())
             {
-                // Blank names are skipped, although AllCOlumnsFilled has already rejected them at
+                // Blank names are skipped, although AllColumnsFilled has already rejected them at
                 // this point.
                 if(field.name.Trim() != string.Empty)
                 {

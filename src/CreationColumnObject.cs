@@ -105,11 +105,11 @@ public class CreationColumnObject : MonoBehaviour
         {
             // Maps the field's base section id to its dropdown index. Entry 0 is always plain
             // text.
-            SetDropdowValue(dropdownObjects.FindIndex(delegate(Section a){return a.Id == field.Base;}));
+            SetDropdownValue(dropdownObjects.FindIndex(delegate(Section a){return a.Id == field.Base;}));
         }
         else
         {
-            SetDropdowValue(0);
+            SetDropdownValue(0);
         }
 
         inputField.text = field.Name;
@@ -155,7 +155,7 @@ public class CreationColumnObject : MonoBehaviour
         inputField.text = dropdownObjects[index].Name;
     }
 
-    private void SetDropdowValue(int index)
+    private void SetDropdownValue(int index)
     {
         dropdown.value = index;
     }

@@ -64,9 +64,9 @@ public class FoldableGridLayout : MonoBehaviour
 
     private void CheckChildren()
     {
-        foreach (MainWindowContentButton m_childCotent in this.children)
+        foreach (MainWindowContentButton childContent in this.children)
         {
-            if (!m_childCotent.gameObject.activeSelf)
+            if (!childContent.gameObject.activeSelf)
             {
                 this.ForceUpdate();
                 break;

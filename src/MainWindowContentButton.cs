@@ -33,7 +33,7 @@ public class MainWindowContentButton : MonoBehaviour, IPoolable
     public float maskSlideSpeed;
     public bool isDeleteEnabled;
     private float maskContainerOriginalSize;
-    private CanvasGroup maskContainerAlphGroup;
+    private CanvasGroup maskContainerAlphaGroup;
     public bool isDeletable;
 
     public float unfoldSpeed = 5;
@@ -167,12 +167,12 @@ public class MainWindowContentButton : MonoBehaviour, IPoolable
                 sizeAux.x = Mathf.MoveTowards(sizeAux.x, 0, Time.deltaTime * maskSlideSpeed);
                 maskContainer.sizeDelta = sizeAux;
             } else {
-                maskContainerAlphGroup.alpha = 1;
+                maskContainerAlphaGroup.alpha = 1;
             }
         } else if(isDeletable) {
              // Only rows flagged deletable slide the mask open, up to the width recorded at setup.
              if(maskContainer.sizeDelta.x < maskContainerOriginalSize) {
-                maskContainerAlphGroup.alpha = 1;
+                maskContainerAlphaGroup.alpha = 1;
 
                 sizeAux = maskContainer.sizeDelta;
                 sizeAux.x = Mathf.MoveTowards(sizeAux.x, maskContainerOriginalSize, Time.deltaTime * maskSlideSpeed);
@@ -390,7 +390,7 @@ public class MainWindowContentButton : MonoBehaviour, IPoolable
         }
     }
 
-    public void SetSecundaryTextColor(Color color)
+    public void SetSecondaryTextColor(Color color)
     {
         if (CanShowDescription()) {
             Text[] t = hiddenInfoContainer.GetComponentsInChildren<Text>();
@@ -434,7 +434,7 @@ public class MainWindowContentButton : MonoBehaviour, IPoolable
 
     private void InitiateMaskContainer()
     {
-        maskContainerAlphGroup = maskContainer.GetComponent<CanvasGroup>();
+        maskContainerAlphaGroup = maskContainer.GetComponent<CanvasGroup>();
         maskContainerOriginalSize = maskContainer.sizeDelta.x;
 
         sizeAux = maskContainer.sizeDelta;

@@ -80,7 +80,7 @@ public class SideMenu : Singleton<SideMenu>
         {
             if (entry)
             {
-                entry.UpdateHiglights();
+                entry.UpdateHighlights();
             }
         }
     }

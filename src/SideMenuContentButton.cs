@@ -44,7 +44,7 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
     private RectTransform rectTransform;
     private Button thisButton;
     private float maskContainerOriginalSize;
-    private CanvasGroup maskContainerAlphGroup;
+    private CanvasGroup maskContainerAlphaGroup;
     private CanvasGroup canvasGroup;
     private bool isOpen;
     private Section _currentSection;
@@ -78,7 +78,7 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
         thisButton = GetComponent<Button>();
         deleteButton.onClick.AddListener(delegate { Delete(); });
         editButton.onClick.AddListener(delegate { Edit(); });
-        maskContainerAlphGroup = maskContainer.GetComponent<CanvasGroup>();
+        maskContainerAlphaGroup = maskContainer.GetComponent<CanvasGroup>();
         maskContainerOriginalSize = maskContainer.sizeDelta.x;
         backgroundImage = GetComponent<Image>();
         originalHeight = rectTransform.rect.height;
@@ -167,13 +167,13 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
             }
             else
             {
-                maskContainerAlphGroup.alpha = 1;
+                maskContainerAlphaGroup.alpha = 1;
             }
         }
 
         else if (maskContainer.sizeDelta.x < maskContainerOriginalSize)
         {
-            maskContainerAlphGroup.alpha = 1;
+            maskContainerAlphaGroup.alpha = 1;
             sizeAux = maskContainer.sizeDelta;
             sizeAux.x = Mathf.MoveTowards(sizeAux.x, maskContainerOriginalSize, Time.deltaTime * maskSlideSpeed);
             maskContainer.sizeDelta = sizeAux;
@@ -566,7 +566,7 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
     /// Walks the whole subtree, highlighting only the table shown in the main list and opening its
     /// parent if closed.
     /// </summary>
-    public void UpdateHiglights()
+    public void UpdateHighlights()
     {
         if (currentSection.IsTable())
         {
@@ -593,7 +593,7 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
         {
             foreach (var sectionButton in childrenSectionButtons)
             {
-                sectionButton.UpdateHiglights();
+                sectionButton.UpdateHighlights();
             }
         }
     }
@@ -697,14 +697,14 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
         if (isOpen)
             UpdateSize();
 
-        OrderAlphabeticall();
+        OrderAlphabetically();
     }
 
     
     /// <summary>
     /// Orders siblings by natural comparison, so "Item 2" comes before "Item 10".
     /// </summary>
-    public void OrderAlphabeticall()
+    public void OrderAlphabetically()
     {
         arrayAux = new string[childrenSectionButtons.Count];
         int i = 0;
