@@ -15,7 +15,7 @@ public class CreateObjectAttribute : MonoBehaviour
     private List<CustomObject> dropdownObjects = new List<CustomObject>();
     private Section columnBaseSection;
     private Field currentField;
-    private CustomObject aux;
+    private CustomObject selectedRecord;
 
     private void Awake()
     {
@@ -105,10 +105,10 @@ public class CreateObjectAttribute : MonoBehaviour
     {
         if (name.Trim() != string.Empty && name.Trim() != "-")
         {
-            aux = new CustomObject(columnBaseSection.Name, id);
+            selectedRecord = new CustomObject(columnBaseSection.Name, id);
             // A record name containing "%s" takes a number alongside it, so the input is shown for
             // decimals only. Otherwise only the dropdown is used.
-            if(!aux.Name.Contains("%s"))
+            if(!selectedRecord.Name.Contains("%s"))
             {
                 inputField.gameObject.SetActive(false);
             }
@@ -168,14 +168,14 @@ public class CreateObjectAttribute : MonoBehaviour
         dropdown.ClearOptions();
         List<Dropdown.OptionData> options = new List<Dropdown.OptionData>();
         int counter = 0;
-        int auxIndex = -1;
+        int selectedPosition = -1;
         foreach (DynamicFieldObject obj in objects)
         {
             // The match is by record Id, not position. If no Id matches, the dropdown keeps its
             // current value.
             if (obj.Id == selected && selected >= 0)
             {
-                auxIndex = counter;
+                selectedPosition = counter;
             }
             string content = string.Empty;
             // The option label comes from the last field, or the second to last when the record
@@ -193,9 +193,9 @@ public class CreateObjectAttribute : MonoBehaviour
             counter++;
         }
         dropdown.AddOptions(options);
-        if (auxIndex >= 0)
+        if (selectedPosition >= 0)
         {
-            dropdown.value = auxIndex;
+            dropdown.value = selectedPosition;
         }
         return this;
     }

@@ -34,12 +34,12 @@ public class CreateSectionMainController : WindowController
     private Vector2 shownPosition;
     private Vector2 hiddenPosition;
     private CreationColumnObject currentOrderingColumn;
-    private CreationColumnObject aux;
+    private CreationColumnObject newColumn;
     // Editing globals
     private string OLDName;
     private string NEWName;
     private int OLDID;
-    private Section nw;
+    private Section newSection;
 
     private CustomObject currentObject;
 
@@ -84,11 +84,11 @@ public class CreateSectionMainController : WindowController
 
     private void AddNewColumn()
     {
-        aux = Instantiate(ColumnField, ColumnsViewPort).GetComponent<CreationColumnObject>();
-        aux.SetParent(this);
-        if(isEditing) { addedColumns.Add(aux); }
-        aux.transform.SetSiblingIndex(ColumnsViewPort.childCount - 3);
-        aux.SetMain();
+        newColumn = Instantiate(ColumnField, ColumnsViewPort).GetComponent<CreationColumnObject>();
+        newColumn.SetParent(this);
+        if(isEditing) { addedColumns.Add(newColumn); }
+        newColumn.transform.SetSiblingIndex(ColumnsViewPort.childCount - 3);
+        newColumn.SetMain();
         UpdateColumnsArrows();
         UpdateAddColumnButton();
     }
@@ -280,8 +280,8 @@ public class CreateSectionMainController : WindowController
 
                 // Values are looked up by name whatever its case, as the columns were matched
                 // above.
-                Field _res = obj.fields.Find(delegate (Field a) { return a.Name.ToLower() == newTableFields[columnIndex].Name.ToLower(); });
-                queryColumns += (_res.rawValue ?? string.Empty).Replace("'", "''");
+                Field oldField = obj.fields.Find(delegate (Field a) { return a.Name.ToLower() == newTableFields[columnIndex].Name.ToLower(); });
+                queryColumns += (oldField.rawValue ?? string.Empty).Replace("'", "''");
 
                 queryColumns += "', ";
             }
@@ -404,7 +404,7 @@ public class CreateSectionMainController : WindowController
 
     private bool AddNewSubtitles()
     {
-        nw = new Section(NEWName);
+        newSection = new Section(NEWName);
 
         // The ID column row is written for the current section id. The user columns below are
         // written for the id looked up by the new name.
@@ -414,7 +414,7 @@ public class CreateSectionMainController : WindowController
         {
             // Each column is stored with its on-screen name, whether it is a main column, and its
             // base section id, or -1 for plain text.
-            query += "(" + nw.Id + ", '" + Connection.SanitizeString(field.name) + "', " + (field.isMainField ? 1 : 0) + ", " + (field.isDynamicField? field.sectionID.ToString() : "-1") + "), ";
+            query += "(" + newSection.Id + ", '" + Connection.SanitizeString(field.name) + "', " + (field.isMainField ? 1 : 0) + ", " + (field.isDynamicField? field.sectionID.ToString() : "-1") + "), ";
         }
 
         query = query.TrimEnd(new char[] { ' ', ',' });
@@ -548,14 +548,14 @@ public class CreateSectionMainController : WindowController
             // wins. If none match, the id stays -1.
             IDataReader command = Connection.ExecuteQuery("select id from section where name = '" + Connection.SanitizeString(SectionName.text)+"'");
 
-            nw = new Section(-1);
+            newSection = new Section(-1);
             while(command.Read())
             {
-                nw = new Section(command.GetInt16(0));
+                newSection = new Section(command.GetInt16(0));
             }
             command.Close();
 
-            query = "insert into subtitlesSection (idSection, name, isMain, idBase) values (" + nw.Id + ", 'ID', 0, -1), ";
+            query = "insert into subtitlesSection (idSection, name, isMain, idBase) values (" + newSection.Id + ", 'ID', 0, -1), ";
 
             foreach (CreationColumnObject field in ColumnsViewPort.GetComponentsInChildren<CreationColumnObject>())
             {
@@ -563,7 +563,7 @@ public class CreateSectionMainController : WindowController
                 // this point.
                 if(field.name.Trim() != string.Empty)
                 {
-                    query += "(" + nw.Id + ", '" + Connection.SanitizeString(field.name) + "', " + (field.isMainField ? 1 : 0) + ", " + (field.isDynamicField ? field.sectionID.ToString() : "-1") + "), ";
+                    query += "(" + newSection.Id + ", '" + Connection.SanitizeString(field.name) + "', " + (field.isMainField ? 1 : 0) + ", " + (field.isDynamicField ? field.sectionID.ToString() : "-1") + "), ";
                 }
             }
 
@@ -572,7 +572,7 @@ public class CreateSectionMainController : WindowController
 
             Connection.ExecuteQuery(query).Close();
 
-            MainWindow.ChangeWindow(WindowType.MainList, nw.Id);
+            MainWindow.ChangeWindow(WindowType.MainList, newSection.Id);
         }
 
         SideMenu.Instance.UpdateList();

@@ -123,20 +123,20 @@ public class FoldableGridLayout : MonoBehaviour
 
             if (this.adJustWidth || this.adJustHeight)
             {
-                Vector2 sizeAux = child.rectTransform.sizeDelta;
+                Vector2 newSize = child.rectTransform.sizeDelta;
 
                 if (this.adJustWidth)
                 {
-                    sizeAux.x = this.CellSize.x;
+                    newSize.x = this.CellSize.x;
                 }
 
                 if (this.adJustHeight)
                 {
                     // Open rows that can show a description get twice the base height.
-                    sizeAux.y = this.CellSize.y * ((child.isOpen && child.CanShowDescription()) ? 2 : 1);
+                    newSize.y = this.CellSize.y * ((child.isOpen && child.CanShowDescription()) ? 2 : 1);
                 }
 
-                child.SetSize(sizeAux);
+                child.SetSize(newSize);
             }
         }
 

@@ -163,9 +163,9 @@ public class MainWindowContentButton : MonoBehaviour, IPoolable
             // Collapses the edit mask back to zero width. The alpha is reset only once it is fully
             // closed.
             if(maskContainer.sizeDelta.x > 0) {
-                sizeAux = maskContainer.sizeDelta;
-                sizeAux.x = Mathf.MoveTowards(sizeAux.x, 0, Time.deltaTime * maskSlideSpeed);
-                maskContainer.sizeDelta = sizeAux;
+                maskSize = maskContainer.sizeDelta;
+                maskSize.x = Mathf.MoveTowards(maskSize.x, 0, Time.deltaTime * maskSlideSpeed);
+                maskContainer.sizeDelta = maskSize;
             } else {
                 maskContainerAlphaGroup.alpha = 1;
             }
@@ -174,9 +174,9 @@ public class MainWindowContentButton : MonoBehaviour, IPoolable
              if(maskContainer.sizeDelta.x < maskContainerOriginalSize) {
                 maskContainerAlphaGroup.alpha = 1;
 
-                sizeAux = maskContainer.sizeDelta;
-                sizeAux.x = Mathf.MoveTowards(sizeAux.x, maskContainerOriginalSize, Time.deltaTime * maskSlideSpeed);
-                maskContainer.sizeDelta = sizeAux;
+                maskSize = maskContainer.sizeDelta;
+                maskSize.x = Mathf.MoveTowards(maskSize.x, maskContainerOriginalSize, Time.deltaTime * maskSlideSpeed);
+                maskContainer.sizeDelta = maskSize;
             }
         }
     }
@@ -437,11 +437,11 @@ public class MainWindowContentButton : MonoBehaviour, IPoolable
         maskContainerAlphaGroup = maskContainer.GetComponent<CanvasGroup>();
         maskContainerOriginalSize = maskContainer.sizeDelta.x;
 
-        sizeAux = maskContainer.sizeDelta;
+        maskSize = maskContainer.sizeDelta;
         // Starts almost closed rather than at 0. The first UpdateMaskStatus with editing off sees
         // a width above 0, so it runs the close branch once before the branch that resets alpha.
-        sizeAux.x = 0.01f;
-        maskContainer.sizeDelta = sizeAux;
+        maskSize.x = 0.01f;
+        maskContainer.sizeDelta = maskSize;
 
         // Listeners are added once per object, because the guard in Initialize() reaches here only
         // on the first call.
@@ -479,7 +479,7 @@ public class MainWindowContentButton : MonoBehaviour, IPoolable
         isDeleteEnabled = enabled;
         maximumSize.x = rectTransform.rect.width * 0.25f;
     }
-    private Vector2 sizeAux;
+    private Vector2 maskSize;
 
     public void DoReset()
     {

@@ -15,7 +15,7 @@ public class PercentageSizeAdjuster : MonoBehaviour
 	private RectTransform rectTransform; // Self RectTransform
 	private RectTransform parent; // Parent RectTransform
 	
-	private Vector2 aux;
+	private Vector2 newSize;
 	
 	// ============================================================
 	
@@ -60,23 +60,23 @@ public class PercentageSizeAdjuster : MonoBehaviour
 	{
 		Initialize();
 		
-		aux.x = rectTransform.rect.width;
-		aux.y = rectTransform.rect.height;
+		newSize.x = rectTransform.rect.width;
+		newSize.y = rectTransform.rect.height;
 		
 		if(adjustWidth)
 		{
 			// Percentages run 0 to 100: a parent 800 wide with percentageX 25 gives 200.
-			aux.x = parent.rect.width * (percentageX / 100);
+			newSize.x = parent.rect.width * (percentageX / 100);
 		}
 		
 		if(adjustHeight)
 		{
-			aux.y = parent.rect.height * (percentageY / 100);
+			newSize.y = parent.rect.height * (percentageY / 100);
 		}
 		
 		// The size is written as sizeDelta, so it equals the rect size only when the anchors are
 		// not stretched; both axes are always written, the unadjusted one with its current rect
 		// size.
-		rectTransform.sizeDelta = aux;
+		rectTransform.sizeDelta = newSize;
 	}
 }

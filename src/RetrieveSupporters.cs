@@ -13,14 +13,14 @@ public class RetrieveSupporters : MonoBehaviour
 {		
     public GameObject namePrefab;
     public Transform grid;
-    private Text me;
+    private Text label;
     
     private GameObject aux;
-    private RectTransform[] caralho;
+    private RectTransform[] gridChildren;
     
     private void Start()
     {
-        me       = this.GetComponent<Text>();
+        label = this.GetComponent<Text>();
         this.Check();
     }
 
@@ -36,39 +36,39 @@ public class RetrieveSupporters : MonoBehaviour
         catch (WebException)
         {
         }
-       List<string> tmp = new List<string>(WebsiteContents.Split(new string[] {"\r", "\n" }, StringSplitOptions.RemoveEmptyEntries));
+       List<string> names = new List<string>(WebsiteContents.Split(new string[] {"\r", "\n" }, StringSplitOptions.RemoveEmptyEntries));
         // Lines starting with "//" or "#" are treated as comments in the remote file and never
         // shown.
-        tmp = tmp.Where(line => !(line.StartsWith("//") || line.StartsWith("#"))).ToList();
+        names = names.Where(line => !(line.StartsWith("//") || line.StartsWith("#"))).ToList();
        
-        if (tmp.Count > 0)
+        if (names.Count > 0)
         {
-            me.text = "Hall dos Apoiadores";
+            label.text = "Hall dos Apoiadores";
             // Existing children are removed before adding, so calling Check again does not
             // duplicate names.
             ClearSupporters();
 
-            foreach(string line in tmp)
+            foreach(string line in names)
             {
                 Instantiate(namePrefab, grid).GetComponent<Text>().text = line;
             }
         }
         else
         {
-            me.gameObject.SetActive(false);
-            me.text = string.Empty;
+            label.gameObject.SetActive(false);
+            label.text = string.Empty;
         }
     }
     
     private void ClearSupporters()
     {
-        caralho = grid.GetComponentsInChildren<RectTransform>();
-        for(int i = 0; i < caralho.Length; i++)
+        gridChildren = grid.GetComponentsInChildren<RectTransform>();
+        for(int i = 0; i < gridChildren.Length; i++)
         {
             // GetComponentsInChildren includes the grid's own RectTransform, which must survive.
-            if (caralho[i] == grid)
+            if (gridChildren[i] == grid)
                 continue;
-            Destroy(caralho[i].gameObject);
+            Destroy(gridChildren[i].gameObject);
         }
     }
 

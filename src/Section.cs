@@ -85,7 +85,7 @@ public class Section : SQLObject
 
     public List<Field> sectionFieldsName;
 
-    #region thread
+    #region constructors
     public Section()
     {
         fields = new List<Field>();

@@ -49,16 +49,16 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
     private bool isOpen;
     private Section _currentSection;
     private bool hasPreInitialized = false;
-    private Vector2 sizeAux;
+    private Vector2 maskSize;
     private Vector3 identifierRotation;
     private WindowStatus currentTransitionStatus;
     private Vector2 size;
     private Color transitionColor;
     private SideMenuContentButton nearestParent;
-    private float horizontalSizeAux;
+    private float fullSize;
     private bool isOnDeleteMode;
     private List<SideMenuContentButton> childrenSectionButtons;
-    private string[] arrayAux;
+    private string[] sortedNames;
 
     private void Awake()
     {
@@ -82,11 +82,11 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
         maskContainerOriginalSize = maskContainer.sizeDelta.x;
         backgroundImage = GetComponent<Image>();
         originalHeight = rectTransform.rect.height;
-        sizeAux = maskContainer.sizeDelta;
+        maskSize = maskContainer.sizeDelta;
         // The delete strip starts almost collapsed; Update widens it to its authored width only
         // while delete is enabled.
-        sizeAux.x = 0.01f;
-        maskContainer.sizeDelta = sizeAux;
+        maskSize.x = 0.01f;
+        maskContainer.sizeDelta = maskSize;
     }
 
     public virtual void Initialize(int sectionID)
@@ -161,9 +161,9 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
         {
             if (maskContainer.sizeDelta.x > 0)
             {
-                sizeAux = maskContainer.sizeDelta;
-                sizeAux.x = Mathf.MoveTowards(sizeAux.x, 0, Time.deltaTime * maskSlideSpeed);
-                maskContainer.sizeDelta = sizeAux;
+                maskSize = maskContainer.sizeDelta;
+                maskSize.x = Mathf.MoveTowards(maskSize.x, 0, Time.deltaTime * maskSlideSpeed);
+                maskContainer.sizeDelta = maskSize;
             }
             else
             {
@@ -174,9 +174,9 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
         else if (maskContainer.sizeDelta.x < maskContainerOriginalSize)
         {
             maskContainerAlphaGroup.alpha = 1;
-            sizeAux = maskContainer.sizeDelta;
-            sizeAux.x = Mathf.MoveTowards(sizeAux.x, maskContainerOriginalSize, Time.deltaTime * maskSlideSpeed);
-            maskContainer.sizeDelta = sizeAux;
+            maskSize = maskContainer.sizeDelta;
+            maskSize.x = Mathf.MoveTowards(maskSize.x, maskContainerOriginalSize, Time.deltaTime * maskSlideSpeed);
+            maskContainer.sizeDelta = maskSize;
         }
     }
 
@@ -294,11 +294,11 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
         currentTransitionStatus = WindowStatus.Hidden;
     }
 
-    private void WarnParentOfDeletion(SideMenuContentButton me)
+    private void WarnParentOfDeletion(SideMenuContentButton child)
     {
         // Called on the parent by a deleted child; dropping it from the list lets GetFullSize stop
         // counting its height.
-        childrenSectionButtons.RemoveAll( a=> a == me);
+        childrenSectionButtons.RemoveAll( a=> a == child);
 
         UpdateSize();
     }
@@ -347,10 +347,10 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
     /// </summary>
     public void UpdateSize()
     {
-        horizontalSizeAux = GetFullSize();
-        if (horizontalSizeAux != destinationSize)
+        fullSize = GetFullSize();
+        if (fullSize != destinationSize)
         {
-            destinationSize = horizontalSizeAux;
+            destinationSize = fullSize;
             if (currentTransitionStatus == WindowStatus.Hidden || currentTransitionStatus == WindowStatus.OnScreen)
             {
                 StartCoroutine(UpdateContainerSize());
@@ -706,22 +706,22 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
     /// </summary>
     public void OrderAlphabetically()
     {
-        arrayAux = new string[childrenSectionButtons.Count];
+        sortedNames = new string[childrenSectionButtons.Count];
         int i = 0;
         foreach (var section in this.childrenSectionButtons)
         {
-            arrayAux[i] = section.currentSection.Name;
+            sortedNames[i] = section.currentSection.Name;
             i++;
         }
 
-        Array.Sort(arrayAux, new NaturalComparer(NaturalComparerOptions.None, NaturalComparerDirection.Ascending));
+        Array.Sort(sortedNames, new NaturalComparer(NaturalComparerOptions.None, NaturalComparerDirection.Ascending));
 
         List<string> used = new List<string>();
-        for (int j = 0; j < arrayAux.Length; ++j)
+        for (int j = 0; j < sortedNames.Length; ++j)
         {
             // The used list stops the same entry being placed twice; entries with duplicate names
             // match only once, so later duplicates keep their index.
-            var sectionButton = childrenSectionButtons.Find(a => a.currentSection.Name == arrayAux[j] && !used.Contains(a.currentSection.Name));
+            var sectionButton = childrenSectionButtons.Find(a => a.currentSection.Name == sortedNames[j] && !used.Contains(a.currentSection.Name));
             
             if (sectionButton != null)
             {

@@ -12,11 +12,11 @@ public abstract class Singleton<T> : MonoBehaviour where T : Component
             // GameObject is created, so a scene-placed instance wins.
             if (!InstanceExists())
             {
-                T type = FindObjectOfType<T>();
-                if (type == null) {
-                    type = CreateInstance();
+                T instance = FindObjectOfType<T>();
+                if (instance == null) {
+                    instance = CreateInstance();
                 }
-                _singleton = type;
+                _singleton = instance;
             }
             return _singleton;
         }
