@@ -41,7 +41,7 @@ public class ContentTextScript : MonoBehaviour, IPoolable
             str = "-";
 
         if (this.text != null)
-            this.text.text = ExtensionMethods.MyExtensions.FormatNumber(ExtensionMethods.MyExtensions.RemoveLineEndings(str));
+            this.text.text = str.RemoveLineEndings().FormatNumber();
         
         value = str;
 

@@ -1,3 +1,4 @@
+using ExtensionMethods;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -187,9 +188,8 @@ public class CreateObjectAttribute : MonoBehaviour
                 content = obj.fields[obj.fields.Count - 1].GetFormattedValue();
             }
 
-            string s = content;
-            options.Add(new Dropdown.OptionData(s));
-            dropdownObjects.Add((CustomObject)obj);
+            options.Add(new Dropdown.OptionData(content));
+            dropdownObjects.Add(obj);
             counter++;
         }
         dropdown.AddOptions(options);
@@ -209,6 +209,6 @@ public class CreateObjectAttribute : MonoBehaviour
     private void CheckInputFieldValue(string str)
     {
         // Replacing newlines with spaces keeps the value on one line.
-        inputField.text = ExtensionMethods.MyExtensions.RemoveLineEndings(str);
+        inputField.text = str.RemoveLineEndings();
     }
 }

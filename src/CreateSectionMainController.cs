@@ -137,7 +137,7 @@ public class CreateSectionMainController : WindowController
 
             else
             {
-                query += "`" + Connection.SanitizeString(field.name.ToLower().Replace(' ', '_')) + "` varchar(" + 255 + "), ";
+                query += "`" + Connection.SanitizeString(field.name.ToLower().Replace(' ', '_')) + "` varchar(255), ";
             }
 
             i++;
@@ -158,8 +158,7 @@ public class CreateSectionMainController : WindowController
         {
             // Only a name clash gets a popup. Any other failure is just logged, and the method
             // still returns false.
-            var error = Connection.LastError;
-            if (error == SQLError.TableAlreadyExists)
+            if (Connection.LastError == SQLError.TableAlreadyExists)
             {
                 PopUpController.Show("Erro", "Já existe uma seção com este nome.", "Ok", null);
                 return false;
@@ -187,8 +186,6 @@ public class CreateSectionMainController : WindowController
 
         query = "INSERT INTO '" + NEWName + "_NEW' SELECT ";
 
-        Section section = currentSection;
-
         List<Field> newTableFields = new List<Field>();
         // Slot 0 stands for the `id` column, so the indexes below line up with the columns of the
         // new table.
@@ -207,7 +204,7 @@ public class CreateSectionMainController : WindowController
         // fields. Any column that matches takes its own position, and that position is reserved.
         foreach(Field newField in newTableFields)
         {
-            foundLocal = section.sectionFieldsName.FindIndex(delegate(Field a){ return a.Name.ToLower() == newField.Name.ToLower(); } );
+            foundLocal = currentSection.sectionFieldsName.FindIndex(delegate(Field a){ return a.Name.ToLower() == newField.Name.ToLower(); } );
 
             if (foundLocal >= 0)
             {
@@ -510,7 +507,7 @@ public class CreateSectionMainController : WindowController
 
                 else
                 {
-                    query += "`" + Connection.SanitizeString(field.name.ToLower().Replace(' ', '_')) + "` varchar(" + 255 + "), ";
+                    query += "`" + Connection.SanitizeString(field.name.ToLower().Replace(' ', '_')) + "` varchar(255), ";
                 }
 
                 i++;
@@ -529,8 +526,7 @@ public class CreateSectionMainController : WindowController
             {
                 // Only a name clash gets a popup. Any other failure is logged, and no section row
                 // is written for the missing table.
-                var error = Connection.LastError;
-                if (error == SQLError.TableAlreadyExists)
+                if (Connection.LastError == SQLError.TableAlreadyExists)
                 {
                     PopUpController.Show("Erro", "Já existe uma seção com este nome.", "Ok", null);
                     return;

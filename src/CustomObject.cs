@@ -212,7 +212,7 @@ public class CustomObject : SQLObject{
 			{
 				Field field = fields[count];
 				field.Name = reader.GetString(2);
-				field.IsMain = reader.GetInt16(3) == 1 ? true : false;
+				field.IsMain = reader.GetInt16(3) == 1;
 				try{
 					// A caption without a readable base column gets -1, which keeps only the part
 					// before any "|".

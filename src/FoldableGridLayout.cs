@@ -93,7 +93,7 @@ public class FoldableGridLayout : MonoBehaviour
             else
             {
                 // Only visible children go in the list, so positions and sizes skip hidden rows.
-                children.Add(transform.GetChild(i).GetComponent<MainWindowContentButton>());
+                children.Add(child);
                 child.gameObject.SetActive(true);
             }
         }

@@ -204,7 +204,7 @@ public class MainWindowContentButton : MonoBehaviour, IPoolable
 
         // The last field holds the deletable flag. Only the exact string "1" makes the row
         // deletable.
-        SetDeletableStatus(obj.fields[obj.fields.Count - 1].Value == "1" ? true : false);
+        SetDeletableStatus(obj.fields[obj.fields.Count - 1].Value == "1");
 
         if (mainColumns == null) {
             mainColumns = new List<Field>();

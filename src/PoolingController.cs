@@ -72,7 +72,7 @@ public class PoolingController : Singleton<PoolingController>
 
     private T InstantiateNewObject<T>(Transform parent) where T : MonoBehaviour, IPoolable
     {
-        return Instantiate(PrefabObjects.Find(a => (bool)a.GetComponent<T>()),parent).GetComponent<T>();
+        return Instantiate(PrefabObjects.Find(a => a.GetComponent<T>()),parent).GetComponent<T>();
     }
 
     public static void PoolObject(GameObject obj)

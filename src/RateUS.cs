@@ -2,16 +2,9 @@ using UnityEngine;
 
 public class RateUS : MonoBehaviour
 {
-
-    string str;
     public void OpenUrl()
     {
-        string hashtag = string.Empty;
-        
-            // The store identifier passed to the store page opener.
-            hashtag = ("YOUR_BUNDLE_ID");
-        
-
-        AppstoreHandler.OpenAppInStore(hashtag);
+        // The store identifier passed to the store page opener.
+        AppstoreHandler.OpenAppInStore("YOUR_BUNDLE_ID");
     }
 }

@@ -117,10 +117,10 @@ public class Section : SQLObject
         // Every matching row adds a field, but the scalar values keep whatever the last row held.
         while (reader.Read())
         {
-            fields.Add(new Field() { Name = reader.GetString(0), Value = reader.GetString(1), IsMain = (reader.GetInt16(2) == 1) ? true : false });
+            fields.Add(new Field() { Name = reader.GetString(0), Value = reader.GetString(1), IsMain = (reader.GetInt16(2) == 1) });
             _baseOrdenation = reader.GetInt32(4);
             _parentSection = reader.GetInt32(5);
-            _lockLastRow = (reader.GetInt32(6) == 1) ? true : false;
+            _lockLastRow = (reader.GetInt32(6) == 1);
         }
 
         // The fields must be filled first, because IsTable looks up a table by Name.
@@ -133,7 +133,7 @@ public class Section : SQLObject
             reader = Connection.ExecuteQuery("SELECT name, isMain, idBase FROM subtitlesSection where idSection = :p0", fields[0].Name);
             while (reader.Read())
             {
-                sectionFieldsName.Add(new Field() { Name = reader.GetString(0), Value = string.Empty, IsMain = (reader.GetInt16(1) == 1) ? true : false, Base = (int)reader.GetInt16(2) });
+                sectionFieldsName.Add(new Field() { Name = reader.GetString(0), Value = string.Empty, IsMain = (reader.GetInt16(1) == 1), Base = reader.GetInt16(2) });
             }
         }
         else
@@ -166,10 +166,10 @@ public class Section : SQLObject
         fields.Clear();
         while (reader.Read())
         {
-            fields.Add(new Field() { Name = reader.GetString(0), Value = reader.GetString(1), IsMain = (reader.GetInt16(2) == 1) ? true : false });
+            fields.Add(new Field() { Name = reader.GetString(0), Value = reader.GetString(1), IsMain = (reader.GetInt16(2) == 1) });
             _baseOrdenation = reader.GetInt32(4);
             _parentSection = reader.GetInt32(5);
-            _lockLastRow = (reader.GetInt32(6) == 1) ? true : false;
+            _lockLastRow = (reader.GetInt32(6) == 1);
         }
         if (IsTable())
         {
@@ -181,7 +181,7 @@ public class Section : SQLObject
             reader = Connection.ExecuteQuery("SELECT name, isMain, idBase FROM subtitlesSection where idSection = :p0", id);
             while (reader.Read())
             {
-                sectionFieldsName.Add(new Field() { Name = reader.GetString(0), Value = string.Empty, IsMain = (reader.GetInt16(1) == 1) ? true : false, Base = (int)reader.GetInt16(2) });
+                sectionFieldsName.Add(new Field() { Name = reader.GetString(0), Value = string.Empty, IsMain = (reader.GetInt16(1) == 1), Base = reader.GetInt16(2) });
             }
         }
         else
@@ -193,8 +193,7 @@ public class Section : SQLObject
             SubCategories.Clear();
             while (reader.Read())
             {
-                int newId = reader.GetInt32(0);
-                SubCategories.Add(new Section(newId));
+                SubCategories.Add(new Section(reader.GetInt32(0)));
             }
         }
     }
@@ -299,7 +298,7 @@ public class Section : SQLObject
     {
         List<SQLReturn> all = new List<SQLReturn>();
         
-        DbDataReader reader = Connection.ExecuteQuery(string.Format("SELECT id, name FROM section where isBase = 1"));
+        DbDataReader reader = Connection.ExecuteQuery("SELECT id, name FROM section where isBase = 1");
         
         while (reader.Read())
         {

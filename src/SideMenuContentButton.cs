@@ -467,8 +467,6 @@ public class SideMenuContentButton : MonoBehaviour, IPoolable
     /// </summary>
     void DoDelete()
     {
-        var sectionName = currentSection.Name;
-
         //delete section from database section
         try
         {
