@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the jobs rest on: the database layer, the settings file and the library calls.
+/// The rules the features rest on: the database layer, the settings file and the library calls.
 /// </summary>
 public class RuleTests
 {

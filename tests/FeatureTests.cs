@@ -11,9 +11,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job, through the start's scene and the touch-screen commands.
+/// One test per feature, through the start's scene and the touch-screen commands.
 /// </summary>
-public class JobTests
+public class FeatureTests
 {
     const string LongName = "Arco Longo Composto de Madeira de Teixo com Cordas de Seda Élfica Trançada";
 
