@@ -197,21 +197,21 @@ public class CreateSectionMainController : WindowController
         }
         Debug.Log("----");
         List<int> listOfFieldsCorrectPosition = new List<int>();
-        List<int> listOfIDsToBeRemoved = new List<int>();
+        List<int> reservedPositions = new List<int>();
 
-        int foundLocal = -1;
+        int foundPosition = -1;
         // Each new column is first matched by case-insensitive name against the old section's
         // fields. Any column that matches takes its own position, and that position is reserved.
         foreach(Field newField in newTableFields)
         {
-            foundLocal = currentSection.sectionFieldsName.FindIndex(delegate(Field a){ return a.Name.ToLower() == newField.Name.ToLower(); } );
+            foundPosition = currentSection.sectionFieldsName.FindIndex(delegate(Field a){ return a.Name.ToLower() == newField.Name.ToLower(); } );
 
-            if (foundLocal >= 0)
+            if (foundPosition >= 0)
             {
-                foundLocal = newTableFields.FindIndex(delegate (Field a) { return a.Name.ToLower() == newField.Name.ToLower(); });
-                listOfIDsToBeRemoved.Add(foundLocal);
+                foundPosition = newTableFields.FindIndex(delegate (Field a) { return a.Name.ToLower() == newField.Name.ToLower(); });
+                reservedPositions.Add(foundPosition);
 
-                listOfFieldsCorrectPosition.Add(foundLocal);
+                listOfFieldsCorrectPosition.Add(foundPosition);
             }
 
             else
@@ -229,10 +229,10 @@ public class CreateSectionMainController : WindowController
             {
                 for(int j = 0; j < newTableFields.Count; j++)
                 {
-                    if(listOfIDsToBeRemoved.FindAll(delegate(int a){ return a == j; }).Count <= 0)
+                    if(reservedPositions.FindAll(delegate(int a){ return a == j; }).Count <= 0)
                     {
                         listOfFieldsCorrectPosition[i] = j;
-                        listOfIDsToBeRemoved.Add(j);
+                        reservedPositions.Add(j);
                         break;
                     }
                 }
@@ -244,7 +244,7 @@ public class CreateSectionMainController : WindowController
         queryColumns += "(";
 
         int idIterator = 0;
-        foreach (Field getField in newTableFields)
+        foreach (Field newField in newTableFields)
         {
             // Position 1 is the `nome` column, matching how CreateNewTable names the first user
             // column.
@@ -254,7 +254,7 @@ public class CreateSectionMainController : WindowController
             }
             else
             {
-                queryColumns += "`" + Connection.SanitizeString(getField.Name.ToLower().Replace(' ', '_')) + "`, ";
+                queryColumns += "`" + Connection.SanitizeString(newField.Name.ToLower().Replace(' ', '_')) + "`, ";
             }
 
             idIterator++;
